@@ -1,0 +1,108 @@
+using System.Linq;
+using OpenQA.Selenium;
+using Xunit;
+
+namespace QuariRio.Tests
+{
+    /// <summary>
+    /// ExtendedGridView on tests/site/Default.aspx: three rows by default (Item1 North 2020,
+    /// Item2 North 2021, Item3 South 2020), keyed by a hidden Id column.
+    /// </summary>
+    [Collection( "site" )]
+    public class GridTests
+    {
+        private readonly Site site;
+
+        public GridTests( Site site )
+        {
+            this.site = site;
+        }
+
+        private void Open( string query )
+        {
+            site.Open( "Default.aspx?" + query );
+        }
+
+        private void Type( string id, string text )
+        {
+            site.Find( "#" + id ).Clear();
+            site.Find( "#" + id ).SendKeys( text );
+        }
+
+        private void Post( string button )
+        {
+            IWebElement form = site.Find( "form" );
+            site.Find( "#" + button ).Click();
+            for ( int i = 0; i < 300; i++ )
+            {
+                try
+                {
+                    _ = form.Displayed;
+                    System.Threading.Thread.Sleep( 100 );
+                }
+                catch ( StaleElementReferenceException )
+                {
+                    return;
+                }
+            }
+        }
+
+        private string Texts( string css )
+        {
+            return string.Join( "|", site.Driver.FindElements( By.CssSelector( css ) ).Select( e => e.Text ) );
+        }
+
+        private string Log
+        {
+            get { return site.Find( "#log" ).Text.Trim(); }
+        }
+
+        [Fact]
+        public void RowEventsFollowEachRowsMode()
+        {
+            Open( "edit=1" );
+            Assert.StartsWith( "ReadOnly:0 CreatedEdit:1 Edit:1 ReadOnly:2 RowsCreated:3:", Log );
+        }
+
+        [Fact]
+        public void TickedRowsSurvivePostbackAndAreListed()
+        {
+            Open( "chk=1" );
+            site.Find( "#grid_ctl02_chk" ).Click();
+            site.Find( "#grid_ctl04_chk" ).Click();
+            Post( "btnPost" );
+            Assert.Equal( new[] { true, false, true }, site.Driver.FindElements( By.CssSelector( "#grid input[type=checkbox]" ) ).Select( e => e.Selected ) );
+            Assert.Equal( "0,2", site.Find( "#ticked" ).Text );
+
+            site.Find( "#grid_ctl02_chk" ).Click();
+            site.Find( "#grid_ctl04_chk" ).Click();
+            Post( "btnPost" );
+            Assert.Equal( "", site.Find( "#ticked" ).Text );
+        }
+
+        [Fact]
+        public void HighlightedCellKeepsItsClassUntilUnhighlighted()
+        {
+            Open( "" );
+            Type( "txtCell", "2,1" );
+            Post( "btnHighlight" );
+            Assert.Equal( "Item2", Texts( "#grid td.gridrowselected" ) );
+            Post( "btnPost" );
+            Assert.Equal( "Item2", Texts( "#grid td.gridrowselected" ) );
+            Post( "btnUnhighlight" );
+            Assert.Equal( "", Texts( "#grid td.gridrowselected" ) );
+        }
+
+        [Fact]
+        public void RowFromDataKeyFindsTheKeyedRowOrNull()
+        {
+            Open( "" );
+            Type( "txtKey", "2" );
+            Post( "btnPost" );
+            Assert.Equal( "Item2", site.Find( "#keyRow" ).Text );
+            Type( "txtKey", "9" );
+            Post( "btnPost" );
+            Assert.Equal( "none", site.Find( "#keyRow" ).Text );
+        }
+    }
+}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Web.UI;
@@ -41,7 +42,7 @@ namespace QuariRio
             }
             // The footer event fires only when ShowFooter is on; the empty-grid footer is handled
             // separately in CreateChildControls.
-            if ( e.Row == FooterRow && this.ShowFooter )
+            if ( e.Row.RowType == DataControlRowType.Footer && this.ShowFooter )
             {
                 if ( RowCreated_Footer != null )
                 {
@@ -74,18 +75,14 @@ namespace QuariRio
         }
 
         /// <summary>
-        /// Edit is a flag value; only the plain and alternating edit states count, so a row that is
-        /// also selected or inserting is not treated as in edit mode.
+        /// Edit is a flag value, so a row counts as in edit mode whether or not it is also
+        /// alternating, selected or inserting.
         /// </summary>
         private bool IsRowInEditMode( GridViewRow gvr )
         {
             if ( gvr.RowType == DataControlRowType.DataRow )
             {
-                if ( gvr.RowState == DataControlRowState.Edit )
-                {
-                    return true;
-                }
-                if ( gvr.RowState == ( DataControlRowState.Alternate | DataControlRowState.Edit ) )
+                if ( ( gvr.RowState & DataControlRowState.Edit ) == DataControlRowState.Edit )
                 {
                     return true;
                 }
@@ -94,8 +91,7 @@ namespace QuariRio
         }
 
         /// <summary>
-        /// Any data row not in one of those two edit states counts as read-only, including selected
-        /// rows.
+        /// Any data row not in edit mode counts as read-only, including selected rows.
         /// </summary>
         private bool IsRowInReadMode( GridViewRow gvr )
         {
@@ -229,8 +225,9 @@ namespace QuariRio
                 Table t = new Table();
                 t.ID = this.ID;
 
-                DataControlField[] dcf1 = new DataControlField[ this.Columns.Count ];
-                this.Columns.CopyTo( dcf1, 0 );
+                // Copies of the visible fields only: this table is rendered as built, with no later
+                // pass that hides the cells of hidden columns.
+                DataControlField[] dcf1 = this.Columns.CloneFields().Cast<DataControlField>().Where( f => f.Visible ).ToArray();
 
                 if ( this.ShowHeader )
                 {
@@ -247,11 +244,10 @@ namespace QuariRio
                 if ( this.ShowEmptyRowWithFooter || !this.ShowFooter )
                 {
                     // An empty-data row is shown unless a footer is shown and
-                    // ShowEmptyRowWithFooter is false. Its cell spans every column, visible or
-                    // not.
+                    // ShowEmptyRowWithFooter is false. Its cell spans the visible columns.
                     GridViewRow emptyRow = new GridViewRow( -1, -1, DataControlRowType.EmptyDataRow, DataControlRowState.Normal );
                     TableCell cell = new TableCell();
-                    cell.ColumnSpan = this.Columns.Count;
+                    cell.ColumnSpan = GetVisibleColumnCount();
                     cell.Width = Unit.Percentage( 100.0 );
                     if ( !string.IsNullOrEmpty( this.EmptyDataText ) )
                         cell.Controls.Add( new LiteralControl( this.EmptyDataText ) );
@@ -284,7 +280,7 @@ namespace QuariRio
 
             // CheckedRows is rebuilt from scratch on every child creation; a box counts as ticked
             // only when a posted key contains that row's name-form ClientID. A row matched by
-            // several keys is added once per key.
+            // several keys is added once.
             this.CheckedRows.Clear();
             if ( CheckboxId != null && _CheckedRowsClientIds != null )
                 foreach ( GridViewRow gvr in this.Rows )
@@ -296,6 +292,7 @@ namespace QuariRio
                             {
                                 cb.Checked = true;
                                 CheckedRows.Add( gvr.RowIndex );
+                                break;
                             }
                         }
 
@@ -384,11 +381,26 @@ namespace QuariRio
             }
             if ( this.RowsCreated != null )
             {
-                // Raised after every child creation, including empty and grouped cases, with null
-                // event arguments.
-                RowsCreated( this, null );
+                // Raised after every child creation, including empty and grouped cases.
+                RowsCreated( this, EventArgs.Empty );
             }
             return c;
+        }
+
+        /// <summary>
+        /// Mono's GridView renders only the table that it built itself, so the hand-built
+        /// empty-grid table that replaced it in Controls is rendered here instead.
+        /// </summary>
+        protected override void Render( HtmlTextWriter writer )
+        {
+            if ( this.Rows.Count == 0 && this.ShowWhenEmpty )
+            {
+                this.RenderChildren( writer );
+            }
+            else
+            {
+                base.Render( writer );
+            }
         }
 
         /// <summary>

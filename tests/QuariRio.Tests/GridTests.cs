@@ -29,10 +29,10 @@ namespace QuariRio.Tests
             site.Find( "#" + id ).SendKeys( text );
         }
 
-        private void Post( string button )
+        private void Post( string css )
         {
             IWebElement form = site.Find( "form" );
-            site.Find( "#" + button ).Click();
+            site.Find( css ).Click();
             for ( int i = 0; i < 300; i++ )
             {
                 try
@@ -40,7 +40,7 @@ namespace QuariRio.Tests
                     _ = form.Displayed;
                     System.Threading.Thread.Sleep( 100 );
                 }
-                catch ( StaleElementReferenceException )
+                catch ( WebDriverException )
                 {
                     return;
                 }
@@ -61,7 +61,39 @@ namespace QuariRio.Tests
         public void RowEventsFollowEachRowsMode()
         {
             Open( "edit=1" );
-            Assert.StartsWith( "ReadOnly:0 CreatedEdit:1 Edit:1 ReadOnly:2 RowsCreated:3:", Log );
+            Assert.Equal( "ReadOnly:0 CreatedEdit:1 Edit:1 ReadOnly:2 RowsCreated:3:True", Log );
+            Open( "edit=1&select=1" );
+            Assert.Equal( "ReadOnly:0 CreatedEdit:1 Edit:1 ReadOnly:2 RowsCreated:3:True", Log );
+        }
+
+        [Fact]
+        public void FooterEventFiresOnceAndOnlyWithShowFooter()
+        {
+            Open( "footer=1" );
+            Assert.Equal( "ReadOnly:0 ReadOnly:1 ReadOnly:2 Footer RowsCreated:3:True", Log );
+            Open( "" );
+            Assert.DoesNotContain( "Footer", Log );
+        }
+
+        [Fact]
+        public void EmptyGridShowsHeaderEmptyRowAndFooterUntilRowsAreBound()
+        {
+            Open( "rows=&empty=1&footer=1&sort=1" );
+            Assert.Equal( " |Name|Region|Year", Texts( "form table th" ) );
+            Assert.Equal( "", Texts( "form table th a" ) );
+            Assert.Equal( "No rows", Texts( "form table td[colspan='4']" ) );
+            Assert.Equal( " |Total| | ", Texts( "form table tr:last-child td" ) );
+            Assert.Equal( "Footer RowsCreated:0:True", Log );
+
+            Type( "txtRows", "South.2021,North.2020" );
+            Post( "#btnPost" );
+            Assert.Equal( "Name|Region|Year", Texts( "#grid th a" ) );
+            Post( "#grid th:nth-child(3) a" );
+            Assert.Equal( "Item2|Item1|Total", Texts( "#grid td:nth-child(2)" ) );
+
+            Open( "rows=&empty=1&footer=1&emptyrow=0" );
+            Assert.Equal( "", Texts( "form table td[colspan]" ) );
+            Assert.Equal( " |Total| | ", Texts( "form table tr:last-child td" ) );
         }
 
         [Fact]
@@ -70,13 +102,14 @@ namespace QuariRio.Tests
             Open( "chk=1" );
             site.Find( "#grid_ctl02_chk" ).Click();
             site.Find( "#grid_ctl04_chk" ).Click();
-            Post( "btnPost" );
-            Assert.Equal( new[] { true, false, true }, site.Driver.FindElements( By.CssSelector( "#grid input[type=checkbox]" ) ).Select( e => e.Selected ) );
+            site.Find( "#grid_ctl02_chkAlso" ).Click();
+            Post( "#btnPost" );
+            Assert.Equal( new[] { true, false, true }, site.Driver.FindElements( By.CssSelector( "#grid input[id$=_chk]" ) ).Select( e => e.Selected ) );
             Assert.Equal( "0,2", site.Find( "#ticked" ).Text );
 
             site.Find( "#grid_ctl02_chk" ).Click();
             site.Find( "#grid_ctl04_chk" ).Click();
-            Post( "btnPost" );
+            Post( "#btnPost" );
             Assert.Equal( "", site.Find( "#ticked" ).Text );
         }
 
@@ -85,11 +118,11 @@ namespace QuariRio.Tests
         {
             Open( "" );
             Type( "txtCell", "2,1" );
-            Post( "btnHighlight" );
+            Post( "#btnHighlight" );
             Assert.Equal( "Item2", Texts( "#grid td.gridrowselected" ) );
-            Post( "btnPost" );
+            Post( "#btnPost" );
             Assert.Equal( "Item2", Texts( "#grid td.gridrowselected" ) );
-            Post( "btnUnhighlight" );
+            Post( "#btnUnhighlight" );
             Assert.Equal( "", Texts( "#grid td.gridrowselected" ) );
         }
 
@@ -98,10 +131,10 @@ namespace QuariRio.Tests
         {
             Open( "" );
             Type( "txtKey", "2" );
-            Post( "btnPost" );
+            Post( "#btnPost" );
             Assert.Equal( "Item2", site.Find( "#keyRow" ).Text );
             Type( "txtKey", "9" );
-            Post( "btnPost" );
+            Post( "#btnPost" );
             Assert.Equal( "none", site.Find( "#keyRow" ).Text );
         }
     }

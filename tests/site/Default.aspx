@@ -66,7 +66,7 @@
 <form id="form1" runat="server">
     <qr:ExtendedGridView ID="grid" runat="server" AutoGenerateColumns="false" DataKeyNames="Id" EmptyDataText="No rows">
         <Columns>
-            <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chk" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chk" runat="server" /><asp:CheckBox ID="chkAlso" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:BoundField DataField="Id" HeaderText="Id" SortExpression="Id" Visible="false" />
             <asp:BoundField DataField="Name" HeaderText="Name" SortExpression="Name" FooterText="Total" />
             <asp:BoundField DataField="Region" HeaderText="Region" SortExpression="Region" />

@@ -200,7 +200,7 @@ namespace QuariRio
             }
 
             // Grouping columns must be visible while rows are built so ExtractRowValues can read
-            // their values; they are hidden again once the heading rows exist.
+            // their values; they are hidden again once their values are read.
             if ( _rowvalues == null && GroupColumns.Length > 0 )
             {
                 foreach ( DataControlField dcf in this.Columns )
@@ -313,6 +313,20 @@ namespace QuariRio
                     }
                 }
 
+                // Hides the grouping columns again now that their values are read, so the heading
+                // rows span only the columns that render.
+                foreach ( DataControlField dcf in this.Columns )
+                {
+                    foreach ( string s in this.GroupColumns )
+                    {
+                        if ( s == dcf.SortExpression
+                            || s == dcf.HeaderText || s == dcf.FooterText )
+                        {
+                            dcf.Visible = false;
+                        }
+                    }
+                }
+
                 this.GroupHeadings.Clear();
 
                 int? edrowidx = null;
@@ -365,19 +379,6 @@ namespace QuariRio
                     }
 
                 }
-                // Hides the grouping columns again now that their values are shown in the heading
-                // rows.
-                foreach ( DataControlField dcf in this.Columns )
-                {
-                    foreach ( string s in this.GroupColumns )
-                    {
-                        if ( s == dcf.SortExpression
-                            || s == dcf.HeaderText || s == dcf.FooterText )
-                        {
-                            dcf.Visible = false;
-                        }
-                    }
-                }
             }
             if ( this.RowsCreated != null )
             {
@@ -424,9 +425,9 @@ namespace QuariRio
         private int CreateNewGroupingRow( System.Collections.Generic.List<string> currentValues, GridViewRow gvr )
         {
             GridViewRow newRow = AddRow( gvr );
-            if ( CheckboxId != string.Empty )
+            if ( CheckboxId != string.Empty && this.ShowAllNoneLinks )
             {
-                // With checkbox support the heading spans all visible columns but one, leaving a
+                // With the all/none links the heading spans all visible columns but one, leaving a
                 // last cell for the all/none links.
                 newRow.Cells[ 0 ].ColumnSpan = GetVisibleColumnCount() - 1;
                 TableCell tc = new TableCell();
@@ -508,16 +509,14 @@ namespace QuariRio
 
         private bool ValuesEqual( System.Collections.Generic.List<string> currentValues, System.Collections.Generic.List<string> currentlyGroupingBy )
         {
-            // The comparison ignores order and counts only membership, so {"A","B"} equals
-            // {"B","A"}, and {"A","A"} equals {"A","B"} because each value of the first is found
-            // in the second.
+            // Values are compared position by position, in GroupColumns order.
             if ( currentValues.Count != currentlyGroupingBy.Count )
             {
                 return false;
             }
-            foreach ( string s1 in currentValues )
+            for ( int i = 0; i < currentValues.Count; i++ )
             {
-                if ( !currentlyGroupingBy.Contains( s1 ) )
+                if ( currentValues[ i ] != currentlyGroupingBy[ i ] )
                 {
                     return false;
                 }
@@ -837,11 +836,13 @@ namespace QuariRio
         {
             GroupingColumns.Clear();
             GroupingColumns.Add( new GroupingColumn( ColumnName, SortExpression ) );
+            GroupColumns = new string[] { ColumnName };
         }
 
         public void RemoveGrouping()
         {
             GroupingColumns.Clear();
+            GroupColumns = new string[ 0 ];
         }
         bool _needToDataBind = true;
 

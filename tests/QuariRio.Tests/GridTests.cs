@@ -113,6 +113,48 @@ namespace QuariRio.Tests
             Assert.Equal( "", site.Find( "#ticked" ).Text );
         }
 
+        private string Attributes( string css, string name )
+        {
+            return string.Join( "|", site.Driver.FindElements( By.CssSelector( css ) ).Select( e => e.GetAttribute( name ) ) );
+        }
+
+        [Fact]
+        public void GroupingHeadsEachGroupAndLinksItsBoxes()
+        {
+            Open( "group=Region,Year&chk=1&links=1&rows=North.2020,North.2020,North.2021,South.2021" );
+            Assert.Equal( "North - 2020|North - 2021|South - 2021", Texts( "#grid td[colspan] span" ) );
+            Assert.Equal( " |Name", Texts( "#grid th" ) );
+            Assert.Equal( "1|1|1", Attributes( "#grid td[colspan]", "colspan" ) );
+            Assert.Equal( "grid_ctl02_chk0|grid_ctl03_chk0|grid_ctl04_chk2|grid_ctl05_chk3", Attributes( "#grid input[id*=_chk]:not([id$=Also])", "id" ) );
+            Assert.Equal( "javascript:CheckAll('chk0');return false;|javascript:checkNone('chk0');return false;|"
+                + "javascript:CheckAll('chk2');return false;|javascript:checkNone('chk2');return false;|"
+                + "javascript:CheckAll('chk3');return false;|javascript:checkNone('chk3');return false;",
+                Attributes( "#grid a", "onclick" ) );
+        }
+
+        [Fact]
+        public void GroupsDifferByValueInOrderAndShowLinksOnlyWhenAsked()
+        {
+            Open( "group=Region,Year&chk=1&rows=A.B,B.A,A.A,A.B" );
+            Assert.Equal( "A - B|B - A|A - A|A - B", Texts( "#grid td[colspan] span" ) );
+            Assert.Equal( "2|2|2|2", Attributes( "#grid td[colspan]", "colspan" ) );
+            Assert.Equal( "", Texts( "#grid a" ) );
+        }
+
+        [Fact]
+        public void GroupGroupsUntilRemoveGrouping()
+        {
+            Open( "" );
+            Type( "txtGroup", "Region" );
+            Post( "#btnGroup" );
+            Assert.Equal( "North|South", Texts( "#grid td[colspan] span" ) );
+            Post( "#btnPost" );
+            Assert.Equal( "North|South", Texts( "#grid td[colspan] span" ) );
+            Post( "#btnUngroup" );
+            Assert.Equal( "", Texts( "#grid td[colspan] span" ) );
+            Assert.Equal( "Item1|Item2|Item3", Texts( "#grid td:nth-child(2)" ) );
+        }
+
         [Fact]
         public void HighlightedCellKeepsItsClassUntilUnhighlighted()
         {

@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using wc = System.Web.UI.WebControls;
 using AjaxControlToolkit;
+[assembly: WebResource("QuariRio.MultiDropdown.MultiDropdownBehavior.js", "text/javascript")]
 namespace QuariRio
 {
     /// <summary>

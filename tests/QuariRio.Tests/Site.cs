@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using OpenQA.Selenium;
 using OpenQA.Selenium.Chrome;
 using Xunit;
@@ -31,6 +32,43 @@ namespace QuariRio.Tests
         public IWebElement Find( string css )
         {
             return Driver.FindElement( By.CssSelector( css ) );
+        }
+
+        public void Type( string id, string text )
+        {
+            Find( "#" + id ).Clear();
+            Find( "#" + id ).SendKeys( text );
+        }
+
+        /// <summary>
+        /// Clicks what posts the form back and waits until the page that answers replaces it.
+        /// </summary>
+        public void Post( string css )
+        {
+            IWebElement form = Find( "form" );
+            Find( css ).Click();
+            for ( int i = 0; i < 300; i++ )
+            {
+                try
+                {
+                    _ = form.Displayed;
+                    System.Threading.Thread.Sleep( 100 );
+                }
+                catch ( WebDriverException )
+                {
+                    return;
+                }
+            }
+        }
+
+        public string Texts( string css )
+        {
+            return string.Join( "|", Driver.FindElements( By.CssSelector( css ) ).Select( e => e.Text ) );
+        }
+
+        public string Attributes( string css, string name )
+        {
+            return string.Join( "|", Driver.FindElements( By.CssSelector( css ) ).Select( e => e.GetAttribute( name ) ) );
         }
 
         public void Dispose()

@@ -2,7 +2,8 @@
 <%@ Import Namespace="System.Data" %>
 <script runat="server">
     // The grid's settings come from the query string, its rows from txtRows ("Region.Year" a row,
-    // comma-separated); what the grid raises is written to the log.
+    // comma-separated); what the grid raises is written to the log. chkAlso gives each row a second
+    // posted key that holds the CheckboxId.
     System.Text.StringBuilder events = new System.Text.StringBuilder();
 
     void Page_PreInit( object sender, EventArgs e )
@@ -26,7 +27,7 @@
         grid.RowCreated_Footer += ( s, a ) => events.Append( "Footer " );
         grid.RowsCreated += ( s, a ) => events.Append( "RowsCreated:" + grid.Rows.Count + ":" + ( a != null ) + " " );
         grid.Sorting += ( s, a ) => Bind( a.SortExpression );
-                btnHighlight.Click += ( s, a ) => grid.HighlightCell( Convert.ToInt32( txtCell.Text.Split( ',' )[ 0 ] ), Convert.ToInt32( txtCell.Text.Split( ',' )[ 1 ] ) );
+        btnHighlight.Click += ( s, a ) => grid.HighlightCell( Convert.ToInt32( txtCell.Text.Split( ',' )[ 0 ] ), Convert.ToInt32( txtCell.Text.Split( ',' )[ 1 ] ) );
         btnUnhighlight.Click += ( s, a ) => grid.UnhighlightAllCells();
         btnGroup.Click += ( s, a ) => { grid.Group( txtGroup.Text, txtGroup.Text ); Bind( "" ); };
         btnUngroup.Click += ( s, a ) => { grid.RemoveGrouping(); Bind( "" ); };

@@ -9,15 +9,13 @@ using System.Web.UI;
 
 namespace AjaxControlToolkit
 {
+    // The extender's behaviour calls none of the toolkit's scripts, so nothing reads this.
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequiredScriptAttribute : Attribute
     {
         public RequiredScriptAttribute(Type extenderType)
         {
-            ExtenderType = extenderType;
         }
-
-        public Type ExtenderType { get; private set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -60,7 +58,7 @@ namespace AjaxControlToolkit
         public string PropertyName { get; private set; }
     }
 
-    // Named only in RequiredScript attributes; the extenders here call none of their scripts.
+    // Named only in RequiredScript attributes.
     public class CommonToolkitScripts
     {
     }

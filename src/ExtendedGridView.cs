@@ -197,6 +197,7 @@ namespace QuariRio
             if ( dataBinding )
             {
                 _needToDataBind = false;
+                _rowvalues = null;
             }
 
             // Grouping columns must be visible while rows are built so ExtractRowValues can read
@@ -299,9 +300,7 @@ namespace QuariRio
 
             if ( GroupColumns.Length > 0 && dataBinding )
             {
-                // Row values are captured once per request; later passes reuse them because
-                // heading rows inserted into the table would change what the grid reports as its
-                // rows.
+                // Row values are captured once per binding pass, from the rows that it bound.
                 if ( _rowvalues == null )
                 {
                     _rowvalues = new System.Collections.Generic.Dictionary<int, System.Collections.Specialized.OrderedDictionary>();

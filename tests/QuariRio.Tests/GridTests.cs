@@ -96,6 +96,13 @@ namespace QuariRio.Tests
                 + "javascript:CheckAll('chk2');return false;|javascript:checkNone('chk2');return false;|"
                 + "javascript:CheckAll('chk3');return false;|javascript:checkNone('chk3');return false;",
                 site.Attributes( "#grid a", "onclick" ) );
+
+            // Rebound in the sorting handler, the grid is grouped by the newly bound rows.
+            Open( "group=Region&sort=1&rows=South.2021,North.2020" );
+            Assert.Equal( "South|North", site.Texts( "#grid td[colspan] span" ) );
+            site.Post( "#grid th:nth-child(3) a" );
+            Assert.Equal( "North|South", site.Texts( "#grid td[colspan] span" ) );
+            Assert.Equal( "Item2|Item1", site.Texts( "#grid td:nth-child(2)" ) );
         }
 
         [Fact]

@@ -237,9 +237,9 @@ namespace QuariRio
 
                     // Sort expressions are blanked on the copied fields so the empty-state header
                     // renders plain text instead of sort links.
-                    GridViewRow borderRow = base.CreateRow( -1, -1, DataControlRowType.Header, DataControlRowState.Normal );
-                    this.InitializeRow( borderRow, dcf1 );
-                    t.Rows.Add( borderRow );
+                    GridViewRow headerRow = base.CreateRow( -1, -1, DataControlRowType.Header, DataControlRowState.Normal );
+                    this.InitializeRow( headerRow, dcf1 );
+                    t.Rows.Add( headerRow );
                 }
 
                 if ( this.ShowEmptyRowWithFooter || !this.ShowFooter )
@@ -328,7 +328,7 @@ namespace QuariRio
 
                 this.GroupHeadings.Clear();
 
-                int? edrowidx = null;
+                int? groupFirstRowIndex = null;
 
                 System.Collections.Generic.List<string> ocurrgrouping = new System.Collections.Generic.List<string>();
 
@@ -355,7 +355,7 @@ namespace QuariRio
                     // same group appears under several headings.
                     if ( !this.ValuesEqual( ncurrvals, ocurrgrouping ) )
                     {
-                        edrowidx = this.CreateNewGroupingRow( ncurrvals, gvr1 );
+                        groupFirstRowIndex = this.CreateNewGroupingRow( ncurrvals, gvr1 );
                         ocurrgrouping = new System.Collections.Generic.List<string>();
                         foreach ( string s1 in ncurrvals )
                         {
@@ -373,7 +373,7 @@ namespace QuariRio
                             // the data row index of the group's first row, which is what the
                             // all/none client script is passed. For example, a group starting at
                             // row 4 with CheckboxId "chk" gives boxes named "chk4".
-                            cb.ID = CheckboxId + edrowidx.ToString();
+                            cb.ID = CheckboxId + groupFirstRowIndex.ToString();
                         }
                     }
 
